@@ -608,14 +608,14 @@ namespace EvteTo.Elbelix.Client.Preferences
         /// Enum.Parse ignores case here. A string that names no member throws ArgumentException out
         /// of the getter instead of returning null.
         /// </summary>
-        public ApplicationReconnectBehavior? AppReconnectBehavior => (appReconnectBehavior ??= new GroupPolicy(ClientRegistry, "AppSessionReconnectBehavior", GroupPolicy.RegScope.ALL)).GetValue() is { } value ?
+        public ApplicationReconnectBehavior? AppReconnectBehavior => (appReconnectBehavior ??= new GroupPolicy(ClientRegistry, "AppSessionReconnectBehavior", GroupPolicy.RegScope.ALL)).GetValue() is { Length: > 0 } value ?
             (ApplicationReconnectBehavior?)Enum.Parse(typeof(ApplicationReconnectBehavior), value, true) : null;
 
         /// <summary>
         /// Same parsing as AppReconnectBehavior. An unknown name throws, and an absent value gives
         /// null.
         /// </summary>
-        public AllSessionsDisconnectedBehavior? AllSessionsDisconnectedBehavior => (allSessionsDisconnectedBehavior ??= new GroupPolicy(ClientRegistry, "AllSessionsDisconnectedBehavior", GroupPolicy.RegScope.ALL)).GetValue() is { } value ?
+        public AllSessionsDisconnectedBehavior? AllSessionsDisconnectedBehavior => (allSessionsDisconnectedBehavior ??= new GroupPolicy(ClientRegistry, "AllSessionsDisconnectedBehavior", GroupPolicy.RegScope.ALL)).GetValue() is { Length: > 0 } value ?
             (AllSessionsDisconnectedBehavior?)Enum.Parse(typeof(AllSessionsDisconnectedBehavior), value, true) : null;
 
         public string ClientMachinePrincipal => (clientMachinePrincipal ??= new GroupPolicy(ClientRegistry, "MachinePrincipal", GroupPolicy.RegScope.HKLM)).GetValue();
@@ -739,7 +739,7 @@ namespace EvteTo.Elbelix.Client.Preferences
         /// Splits on ';' with no trimming and no removal of empties. "A; B" yields "A" and " B", so
         /// the second entry never matches a feature name. A fresh list is built on every call.
         /// </summary>
-        private IList<string> DisabledFeatures => (disabledFeatures ??= new GroupPolicy(ClientRegistry, "DisabledFeatures", GroupPolicy.RegScope.ALL)).GetValue() is { } value ? value.Split(";").ToList() : null;
+        private IList<string> DisabledFeatures => (disabledFeatures ??= new GroupPolicy(ClientRegistry, "DisabledFeatures", GroupPolicy.RegScope.ALL)).GetValue() is { } value ? value.Split(';').ToList() : null;
 
         /// <summary>
         /// Matching is case-sensitive and exact against the enum member's name. An absent

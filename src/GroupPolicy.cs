@@ -261,7 +261,7 @@ namespace EvteTo.Elbelix.Client.Preferences
         {
             if (TryGetValue<string>(out object policyValue))
             {
-                return (string)policyValue;
+                return (string)policyValue ?? "";
             }
             // Absent or unconvertible values give an empty string, never null.
             return "";
