@@ -739,13 +739,13 @@ namespace EvteTo.Elbelix.Client.Preferences
         /// Splits on ';' with no trimming and no removal of empties. "A; B" yields "A" and " B", so
         /// the second entry never matches a feature name. A fresh list is built on every call.
         /// </summary>
-        private IList<string> DisabledFeatures => (disabledFeatures ??= new GroupPolicy(ClientRegistry, "DisabledFeatures", GroupPolicy.RegScope.ALL)).GetValue() is { } value ? value.Split(';').ToList() : null;
+        private IList<string> DisabledFeatures => (disabledFeatures ??= new GroupPolicy(ClientRegistry, "DisabledFeatures", GroupPolicy.RegScope.ALL)).GetValue().Split(';').ToList();
 
         /// <summary>
         /// Matching is case-sensitive and exact against the enum member's name. An absent
         /// DisabledFeatures value means nothing is disabled.
         /// </summary>
-        public bool IsFeatureDisabled(Features feature) => DisabledFeatures?.Contains(feature.ToString()) ?? false;
+        public bool IsFeatureDisabled(Features feature) => DisabledFeatures.Contains(feature.ToString());
 
         public bool? SingleAutoConnect => (singleAutoConnect ??= new GroupPolicy(ClientRegistry, "SingleAutoConnect", GroupPolicy.RegScope.ALL)).GetValue<bool>();
 

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Text.RegularExpressions;
 using EvteTo.Elbelix.Client.Contracts;
 
@@ -44,8 +43,15 @@ namespace EvteTo.Elbelix.Client.Extensions
             }
 
             // A named layout must be a member's whole name; Custom needs a size.
-            var name = Enum.GetNames(typeof(DesktopLayout)).FirstOrDefault(n => string.Equals(n, value, StringComparison.OrdinalIgnoreCase));
-            return name != null && (layout = (DesktopLayout)Enum.Parse(typeof(DesktopLayout), name)) != DesktopLayout.Custom;
+            foreach (DesktopLayout named in Enum.GetValues(typeof(DesktopLayout)))
+            {
+                if (named != DesktopLayout.Custom && string.Equals(named.ToString(), value, StringComparison.OrdinalIgnoreCase))
+                {
+                    layout = named;
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }
