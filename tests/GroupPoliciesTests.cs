@@ -70,7 +70,7 @@ namespace EvteTo.Elbelix.Client.Preferences.Tests
             SetClient("AlwaysOnTop", 1);
             SetClient("EnableUsbVirtualChannelOnClient", 0);
             Set(LM, RdpSettings, "DisableWallpaper", 1);
-            Set(CU, Client + @"\Security", "EnableFIPSMode", 1);
+            Set(CU, Security, "EnableFIPSMode", 1);
             Set(LM, @"Microsoft\Windows\CurrentVersion\Policies\System", "DontDisplayLastUserName", 1);
             Set(CU, @"Microsoft\Windows\CurrentVersion\ImmersiveShell", "TabletMode", 1);
             policies = new GroupPolicies();
@@ -81,18 +81,21 @@ namespace EvteTo.Elbelix.Client.Preferences.Tests
             Assert.True(policies.DontDisplayLastUserName);
             Assert.True(policies.TabletMode);
             Set(CU, RdpSettings, "DisableWallpaper", 0);
-            Set(LM, Client + @"\Security", "EnableFIPSMode", 1);
+            Set(LM, Security, "EnableFIPSMode", 1);
             policies = new GroupPolicies();
             Assert.False(policies.RdpDisableWallpaper);
             Assert.True(policies.EnableFIPSMode);
         }
 
+        private static (uint, uint, uint, uint, uint, uint) Numbers(GroupPolicies policies) => (policies.BENITTcpConnectCount,
+            policies.BENITUdpSendCount, policies.MouseMoveMaxLatencyMsec, policies.BlastCloseTimeoutMsec, policies.DecoderImageCacheSize,
+            policies.ProxyFailoverPingTimeoutSec);
+
         [Fact]
         public void NumbersDefaultsAndRanges()
         {
             var policies = new GroupPolicies();
-            Assert.Equal((1u, 0u, 0u, 2000u, 256000u, 0u), (policies.BENITTcpConnectCount, policies.BENITUdpSendCount,
-                policies.MouseMoveMaxLatencyMsec, policies.BlastCloseTimeoutMsec, policies.DecoderImageCacheSize, policies.ProxyFailoverPingTimeoutSec));
+            Assert.Equal((1u, 0u, 0u, 2000u, 256000u, 0u), Numbers(policies));
             Assert.Null(policies.MaxDebugLogs);
             SetClient("BENITTcpConnectCount", 20);
             SetClient("BENITUdpSendCount", 1);
@@ -104,8 +107,7 @@ namespace EvteTo.Elbelix.Client.Preferences.Tests
             Set(CU, Vdm + @"\Dump", "GlobalMaxDumpCount", 3);
             Set(CU, RdpSettings, "ColorDepth", 16);
             policies = new GroupPolicies();
-            Assert.Equal((20u, 1u, 50u, 0u, 1000u, 7u), (policies.BENITTcpConnectCount, policies.BENITUdpSendCount,
-                policies.MouseMoveMaxLatencyMsec, policies.BlastCloseTimeoutMsec, policies.DecoderImageCacheSize, policies.ProxyFailoverPingTimeoutSec));
+            Assert.Equal((20u, 1u, 50u, 0u, 1000u, 7u), Numbers(policies));
             Assert.Equal((5, 3u, 16), (policies.MaxDebugLogs, policies.GlobalMaxDumpCount, policies.RdpColorDepth));
             SetClient("BENITTcpConnectCount", 21);
             SetClient("BENITUdpSendCount", 21);
@@ -113,8 +115,7 @@ namespace EvteTo.Elbelix.Client.Preferences.Tests
             SetClient("BlastCloseTimeoutMsec", 60001);
             SetClient("DecoderImageCacheSizeKB", 1000);
             policies = new GroupPolicies();
-            Assert.Equal((1u, 0u, 0u, 2000u, 1000u), (policies.BENITTcpConnectCount, policies.BENITUdpSendCount,
-                policies.MouseMoveMaxLatencyMsec, policies.BlastCloseTimeoutMsec, policies.DecoderImageCacheSize));
+            Assert.Equal((1u, 0u, 0u, 2000u, 1000u, 7u), Numbers(policies));
         }
 
         [Theory]
@@ -124,7 +125,7 @@ namespace EvteTo.Elbelix.Client.Preferences.Tests
         [InlineData(3, null)]
         public void CertificateVerificationMapsNumbers(int value, CertificateVerifyMode? expected)
         {
-            Set(CU, Client + @"\Security", "CertCheckMode", value);
+            Set(CU, Security, "CertCheckMode", value);
             Assert.Equal(expected, new GroupPolicies().CertificateVerification);
         }
 
@@ -136,7 +137,7 @@ namespace EvteTo.Elbelix.Client.Preferences.Tests
             Assert.Null(policies.ProtocolCertCheckMode);
             Assert.Null(policies.AppReconnectBehavior);
             Assert.Null(policies.AllSessionsDisconnectedBehavior);
-            Set(CU, Client + @"\Security", "ProtocolConnectionCertCheckMode", 9);
+            Set(CU, Security, "ProtocolConnectionCertCheckMode", 9);
             SetClient("AppSessionReconnectBehavior", "always");
             SetClient("AllSessionsDisconnectedBehavior", "QUIT");
             policies = new GroupPolicies();
@@ -150,7 +151,7 @@ namespace EvteTo.Elbelix.Client.Preferences.Tests
         [Fact]
         public void NtlmFallbackAndServers()
         {
-            const string ntlm = Client + @"\Security\NTLMAuthentication";
+            const string ntlm = Security + @"\NTLMAuthentication";
             Set(CU, ntlm, "AllowKerberosFallBackToNTLM", 1);
             Set(CU, ntlm + @"\ServersAlwaysUseNTLM", "1", "legacy.example.test");
             var policies = new GroupPolicies();
