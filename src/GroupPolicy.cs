@@ -86,13 +86,13 @@ namespace EvteTo.Elbelix.Client.Preferences
         private bool GetRegistryValue(RegistryHive hive, string path, RegistryView view, out object value)
         {
             value = null;
-            RegistryKey regKeyR = null, regKeyValue = null;
+            RegistryKey baseKey = null, regKeyValue = null;
             try
             {
-                regKeyR = RegistryKey.OpenBaseKey(hive, view);
-                if (regKeyR != null)
+                baseKey = RegistryKey.OpenBaseKey(hive, view);
+                if (baseKey != null)
                 {
-                    regKeyValue = regKeyR.OpenSubKey(path + KeyName);
+                    regKeyValue = baseKey.OpenSubKey(path + KeyName);
                     if (regKeyValue != null)
                     {
                         // A missing value gives null here, which the caller treats the same as a
@@ -107,7 +107,7 @@ namespace EvteTo.Elbelix.Client.Preferences
             finally
             {
                 regKeyValue?.Close();
-                regKeyR?.Close();
+                baseKey?.Close();
             }
             // Success means a value was read, not merely that the key exists.
             return value != null;
@@ -119,27 +119,27 @@ namespace EvteTo.Elbelix.Client.Preferences
         private bool GetRegistryValues<T>(RegistryHive hive, string path, RegistryView view, out List<T> values)
         {
             values = null;
-            RegistryKey regKeyR = null, regKeyValue = null;
+            RegistryKey baseKey = null, regKeyValue = null;
             try
             {
-                regKeyR = RegistryKey.OpenBaseKey(hive, view);
-                if (regKeyR != null)
+                baseKey = RegistryKey.OpenBaseKey(hive, view);
+                if (baseKey != null)
                 {
                     // The list is read from a subkey named after ValueName, whose values become
                     // the items; their names are ignored.
-                    regKeyValue = regKeyR.OpenSubKey(path + KeyName + @"\" + ValueName);
+                    regKeyValue = baseKey.OpenSubKey(path + KeyName + @"\" + ValueName);
                     if (regKeyValue != null)
                     {
                         // An existing but empty subkey still counts as found and yields an empty
                         // list, which stops the search at that location.
                         values = new List<T>();
 
-                        foreach (string subKeyName in regKeyValue.GetValueNames())
+                        foreach (string itemName in regKeyValue.GetValueNames())
                         {
-                            object subKeyValue = regKeyValue.GetValue(subKeyName);
+                            object itemValue = regKeyValue.GetValue(itemName);
                             // Items that cannot be cast, or that cast to null, are dropped
                             // silently rather than failing the whole list.
-                            if (TryCastValue<T>(subKeyValue, out object value) && value != null)
+                            if (TryCastValue<T>(itemValue, out object value) && value != null)
                             {
                                 values.Add((T)value);
                             }
@@ -153,7 +153,7 @@ namespace EvteTo.Elbelix.Client.Preferences
             finally
             {
                 regKeyValue?.Close();
-                regKeyR?.Close();
+                baseKey?.Close();
             }
             return values != null;
         }
@@ -168,8 +168,7 @@ namespace EvteTo.Elbelix.Client.Preferences
                 return true;
             }
 
-            object val = GetRegistryValue();
-            bool isConverted = TryCastValue<T>(val, out value);
+            bool isConverted = TryCastValue<T>(GetRegistryValue(), out value);
 
             // A failed conversion still caches a null result, so Present becomes false and later
             // calls report success with null.
@@ -181,7 +180,7 @@ namespace EvteTo.Elbelix.Client.Preferences
         public bool TryCastValue<T>(object obj, out object value)
         {
 
-            Type TType = typeof(T);
+            Type targetType = typeof(T);
             value = null;
             bool valueSet = false;
             try
@@ -193,44 +192,44 @@ namespace EvteTo.Elbelix.Client.Preferences
                     valueSet = true;
                     // leave null
                 }
-                else if (obj.GetType() == TType)
+                else if (obj.GetType() == targetType)
                 {
                     valueSet = true;
                     value = obj;
                 }
-                else if (TType.IsAssignableFrom(obj.GetType()))
+                else if (targetType.IsAssignableFrom(obj.GetType()))
                 {
                     valueSet = true;
                     value = obj;
                 }
-                else if (TType.IsEnum)
+                else if (targetType.IsEnum)
                 {
                     // Enum targets accept a member name first, then an integer, so both "Enabled"
                     // and a DWORD 1 map to a member; an undefined integer still converts.
                     string s = obj.ToString();
-                    if (Enum.IsDefined(TType, s))
+                    if (Enum.IsDefined(targetType, s))
                     {
                         valueSet = true;
-                        value = Enum.Parse(TType, s);
+                        value = Enum.Parse(targetType, s);
                     }
                     else
                     {
                         if (int.TryParse(s, out int i))
                         {
                             valueSet = true;
-                            value = Enum.ToObject(TType, i);
+                            value = Enum.ToObject(targetType, i);
                         }
                     }
                 }
 
                 // Anything not matched above falls to Convert.ChangeType, for example a DWORD 1 to
                 // bool true or a string "30" to int 30; a throw there returns false.
-                if (!valueSet && TType.GetInterface("System.IConvertible") != null)
+                if (!valueSet && targetType.GetInterface("System.IConvertible") != null)
                 {
                     valueSet = true;
-                    value = Convert.ChangeType(obj, TType);
+                    value = Convert.ChangeType(obj, targetType);
                 }
-                else if (!valueSet && TType == typeof(SecureString))
+                else if (!valueSet && targetType == typeof(SecureString))
                 {
                     SecureString secureValue = new SecureString();
                     // The string is copied one character at a time into the SecureString.
@@ -269,7 +268,7 @@ namespace EvteTo.Elbelix.Client.Preferences
 
         public string[] GetMultiStringValue()
         {
-            if (TryGetValue<String[]>(out object policyValue))
+            if (TryGetValue<string[]>(out object policyValue))
             {
                 return (string[])policyValue;
             }
