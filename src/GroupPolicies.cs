@@ -268,7 +268,7 @@ namespace EvteTo.Elbelix.Client.Preferences
         /// Trace 2 maps to 0 (Trace), Info 4 to 2 (Information), Fatal 7 to 5 (Critical). Default
         /// and All fall below Trace; VerbeAll reports those two levels.
         /// </summary>
-        public LogLevel LogLevel => (LogLevel)legacyLogLevel - 2;   // skip default and all
+        public LogLevel LogLevel => (LogLevel)(legacyLogLevel - LegacyLogLevel.Trace);   // skip default and all
         /// <summary>
         /// True only for Default and All, the two levels below Trace.
         /// </summary>
@@ -802,10 +802,9 @@ namespace EvteTo.Elbelix.Client.Preferences
         {
             get
             {
-                var val = (blastCloseTimeoutMsec ??= new GroupPolicy(ClientRegistry, "BlastCloseTimeoutMsec", GroupPolicy.RegScope.ALL)).GetValue<uint>();
                 // The timeout is 0 to 60000 ms inclusive. An absent value or one above 60000 gives
                 // 2000 ms; 0 itself is kept.
-                return (val is { } value && value >= MIN_BLAST_CLOSE_TIMEOUT_MSEC && value <= MAX_BLAST_CLOSE_TIMEOUT_MSEC) ? value : DEFAULT_BLAST_CLOSE_TIMEOUT_MSEC;
+                return ((blastCloseTimeoutMsec ??= new GroupPolicy(ClientRegistry, "BlastCloseTimeoutMsec", GroupPolicy.RegScope.ALL)).GetValue<uint>() is { } value && value >= MIN_BLAST_CLOSE_TIMEOUT_MSEC && value <= MAX_BLAST_CLOSE_TIMEOUT_MSEC) ? value : DEFAULT_BLAST_CLOSE_TIMEOUT_MSEC;
             }
         }
 
