@@ -266,13 +266,13 @@ namespace EvteTo.Elbelix.Client.Preferences
         /// <summary>
         /// The legacy enum is offset by two from Microsoft.Extensions.Logging.LogLevel. Example:
         /// Trace 2 maps to 0 (Trace), Info 4 to 2 (Information), Fatal 7 to 5 (Critical). Default
-        /// and All fall below Trace; VerbeAll reports those two levels.
+        /// and All fall below Trace; VerboseAll reports those two levels.
         /// </summary>
         public LogLevel LogLevel => (LogLevel)(legacyLogLevel - LegacyLogLevel.Trace);   // skip default and all
         /// <summary>
         /// True only for Default and All, the two levels below Trace.
         /// </summary>
-        public bool VerbeAll => legacyLogLevel < LegacyLogLevel.Trace;
+        public bool VerboseAll => legacyLogLevel < LegacyLogLevel.Trace;
 
         /// <summary>
         /// Pattern for the properties below: the GroupPolicy for a key is created on first access

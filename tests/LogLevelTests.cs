@@ -15,7 +15,7 @@ namespace EvteTo.Elbelix.Client.Preferences.Tests
             public (LogLevel, bool) Read()
             {
                 var policies = new GroupPolicies();
-                return (policies.LogLevel, policies.VerbeAll);
+                return (policies.LogLevel, policies.VerboseAll);
             }
         }
 

@@ -11,7 +11,7 @@ namespace EvteTo.Elbelix.Client.Contracts.Preferences
     public interface IGroupPolicies
     {
         LogLevel LogLevel { get; }
-        bool VerbeAll { get; }
+        bool VerboseAll { get; }
         string ServerURL { get; }
         string UserName { get; }
         SecureString Password { get; }
